@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class loadingActivityIndicator : MonoBehaviour {
+	public bool timeOut = false;
+}
