@@ -9,6 +9,7 @@ namespace Tests {
 	/// <summary>Each test starts on an empty scene, with the screen at 1920x1080.</summary>
 	public abstract class EngineTest {
 		protected EngineTest () {
+			UnityEngine.SceneManagement.SceneManager.sceneNames = new[] { "Main", "Level1", "PrePostAd", "VideoAd" };
 			Host.Clear ();
 			OptimizeScreen.async = null;
 			Environment.SetEnvironmentVariable ("UNITY_WWW_BASE", null);
