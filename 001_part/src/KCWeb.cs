@@ -22,8 +22,9 @@ namespace QualatraWeb {
 		}
 
 		/// <summary>
-		/// Each try may take tryTime seconds; a failed one is tried again until giveUpTime seconds
-		/// have passed. usePost sends the form, else the URL is fetched alone.
+		/// Each try may take tryTime seconds; a failed one is tried again, tryTime after it began,
+		/// while that try would end within giveUpTime seconds. usePost sends the form, else the URL
+		/// is fetched alone.
 		/// </summary>
 		public void retrieveText (string url, WWWForm form, float tryTime, float giveUpTime, bool usePost) {
 			status = false;
