@@ -48,6 +48,15 @@ namespace Tests {
 			Assert.True (agent.contentHasBeenSet);
 		}
 
+		[Fact]
+		public void MalformedFieldsAndEntriesBeyondTheServerArrayAreSkipped () {
+			Serve (Entry (1, "id=11_enableLight=yes_timeSeconds=300") + Entry (2, "id=12_passedValues1=coins,1_passedValues2=coins,2")
+				+ Entry (3, "id=13_showtimes") + Entry (4, "id=14"));
+			Frames (20, 0.1f);
+			Assert.Equal (new[] { 11, 12, 13 }, NativeNotification.scheduled.Select (n => n.id));
+			Assert.True (agent.contentHasBeenSet);
+		}
+
 		[Theory]
 		[InlineData (null)]
 		[InlineData ("//notification content 1:_title=No id_timeSeconds=300\n")]

@@ -202,17 +202,18 @@ public class qualatraNotification : MonoBehaviour {
 				if(debugOn){Debug.Log("KCB--QualatraNotification--- notification"+id+": " + notification);}
 				string[] allnotifications = notification.Split(new string[]{"_"}, System.StringSplitOptions.None);
 				foreach(string myNot in allnotifications){
-					// Entry N writes into _NotificationServer[N-1], so that array needs at least N
-					// entries. Up to five passedValues slots are used.
-					elaborateContent(id,myNot);
+					// Entry N writes into _NotificationServer[N-1]. Up to five passedValues slots are
+					// used. A field that can't be read, or an entry beyond the array, is skipped.
+					try{ elaborateContent(id,myNot); }
+					catch(System.Exception e){ if(debugOn){Debug.Log("KCB--QualatraNotification--- skipped "+myNot+": "+e.Message);} }
 				}
 				id++;
 			}
 			_NotificationTempManager = _NotificationServer;
 		}
 		// Built-in notifications are used when the fetch failed, came back empty, or gave the
-		// first server entry no id.
-		if(_NotificationServer[0].id == 0 || !listReceived || resultWeb == string.Empty) { 
+		// first server entry no id or no place.
+		if(_NotificationServer.Length == 0 || _NotificationServer[0].id == 0 || !listReceived || resultWeb == string.Empty) { 
 			_NotificationTempManager = _NotificationManager;
 			if(debugOn){Debug.Log("KCB--QualatraNotification--- using Standard");}
 		}
@@ -291,9 +292,9 @@ public class qualatraNotification : MonoBehaviour {
 			Dictionary<string, string> passedValuesConverted = new Dictionary<string, string>();
 			for(int a = 0;a<_NotificationTempManager[i].passedValues.Length;a++){
 				if(_NotificationTempManager[i].passedValues[a].key != null && _NotificationTempManager[i].passedValues[a].key != string.Empty){
-					// Entries with a null or empty key are skipped. A repeated key makes Add
-					// throw.
-					passedValuesConverted.Add(_NotificationTempManager[i].passedValues[a].key,_NotificationTempManager[i].passedValues[a].value);
+					// Entries with a null or empty key are skipped. A repeated key keeps its last
+					// value.
+					passedValuesConverted[_NotificationTempManager[i].passedValues[a].key] = _NotificationTempManager[i].passedValues[a].value;
 				}
 			}
 			if(debugOn){Debug.Log("KCB--QualatraNotification--- Qualatra clicked: "+PlayerPrefs.GetInt("QualatraNotificationClicked" + _NotificationTempManager[i].id, 0)+" showtimes: "+showtimes);}
@@ -341,7 +342,8 @@ public class qualatraNotification : MonoBehaviour {
 	void elaborateContent (int id, string myNot){
 	// Entry numbers in the list start at 1, while the array index starts at 0.
 	id--;
-		// Only the text between the first and second "=" is used. A known key with no "=" throws.
+		// Only the text between the first and second "=" is used. A known key with no "=" throws,
+		// and setUpNotifications skips that field.
 		string[] a = myNot.Split(new string[]{"="}, System.StringSplitOptions.None);
 		if(a[0] == "id")
 			{ _NotificationServer[id].id = int.Parse(a[1]);}
