@@ -121,10 +121,10 @@ public class qualatraNotification : MonoBehaviour {
 					if(debugOn){Debug.Log("KCB--QualatraNotification--- Qualatra received notification logged: " + notifyId+" "+passedvalue);}
 					// Log notificiation and set new
 					StartCoroutine(completeLog(_NotificationTempManager[i].id,_NotificationTempManager[i].title,_NotificationTempManager[i].text,_NotificationTempManager[i].timeSeconds.ToString(),_NotificationTempManager[i].enableLight.ToString(),_NotificationTempManager[i].enableSound.ToString(),_NotificationTempManager[i].enableVibrate.ToString(),passedvalue,appear_time,_NotificationTempManager[i].showtimes.ToString() ));
-					StartCoroutine(setUpNotifications());
 					found = true;
 			}
 		}
+		StartCoroutine(setUpNotifications());
 		// If the id is not in the current list, this stays false and ReceivedNotification waits
 		// until its timeout.
 		notificationReceivedAndElaborated = found;
