@@ -315,16 +315,14 @@ public class OptimizeScreen : MonoBehaviour {
 		levelNumber = level;
 		if (async == null) {
 			if (isloading == false) {
-				// Low priority is only set for the duration of the load request and restored right
-				// after, and activation is held back so the scene waits until allowSceneActivation
-				// is set.
+				// The load runs at low priority until StartSceneAfterWait restores normal priority,
+				// and activation is held back so the scene waits until allowSceneActivation is set.
 				Application.backgroundLoadingPriority = ThreadPriority.Low;
 				if (levelNumber > 0) {
 					async = SceneManager.LoadSceneAsync (levelNumber);
 				} else {
 					async = SceneManager.LoadSceneAsync (SceneManager.GetActiveScene ().name);
 				}
-				Application.backgroundLoadingPriority = ThreadPriority.Normal;
 				async.allowSceneActivation = false;
 			}
 		}
