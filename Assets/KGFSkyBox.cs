@@ -28,7 +28,7 @@ public class KGFSkyBox : KGFObject, KGFIValidator {
 
     Transform itsTransform;
     Camera itsCamera;
-    Transform itsCameraTranform;
+    Transform itsCameraTransform;
 
     [HideInInspector]
     public MeshRenderer itsTopMeshRenderer;
@@ -198,13 +198,13 @@ public class KGFSkyBox : KGFObject, KGFIValidator {
         // there is no main camera, the last one stays in use.
         if (myCamera != null && myCamera != itsCamera) {
             itsCamera = myCamera;
-            itsCameraTranform = itsCamera.transform;
+            itsCameraTransform = itsCamera.transform;
         }
 
         // Only the position is copied, so the box stays centred on the camera but does not turn
         // with it.
-        if (itsCameraTranform != null) {
-            itsTransform.position = itsCameraTranform.position;
+        if (itsCameraTransform != null) {
+            itsTransform.position = itsCameraTransform.position;
         }
     }
 
