@@ -10,7 +10,7 @@ public class example : MonoBehaviour {
 			// Skips silently when no object has this name.
 			if(GameObject.Find("QualatraVideoAds"))
 			{
-				GameObject.Find("QualatraVideoAds").SendMessage("QualatraShowVideoAd", base.gameObject);
+				GameObject.Find("QualatraVideoAds").SendMessage("QualatraShowVideoAd", gameObject);
 			}
 		}
 
@@ -18,7 +18,7 @@ public class example : MonoBehaviour {
 		{
 			if(GameObject.Find("QualatraVideoAds"))
 			{
-				GameObject.Find("QualatraVideoAds").SendMessage("QualatraShowVideoAdTimed", base.gameObject);
+				GameObject.Find("QualatraVideoAds").SendMessage("QualatraShowVideoAdTimed", gameObject);
 			}
 		}
 	}
