@@ -190,30 +190,30 @@ public class OptimizeScreen : MonoBehaviour {
 				
 				float myResolutionSelector = 1;
 				
-				int which_ones = 0;
+				int usedLevel = 0;
 				if ((activateLevel1 == true && theTime > level1DeltaTime) || testSlowVersionLevel1 == true) {
 					myResolutionSelector = level1ResolutionDivider;
 					// Later checks override earlier ones, so the highest level whose threshold is
 					// exceeded wins; with the default thresholds rising from level 1 to 4, a
 					// slower frame picks a higher level. Example: 0.065 s trips levels 1 to 3 and
 					// selects level 3.
-					which_ones = 1;
+					usedLevel = 1;
 				}
 				if ((activateLevel2 == true && theTime > level2DeltaTime) || testSlowVersionLevel2 == true) {
 					myResolutionSelector = level2ResolutionDivider;
-					which_ones = 2;
+					usedLevel = 2;
 				}
 				if ((activateLevel3 == true && theTime > level3DeltaTime) || testSlowVersionLevel3 == true) {
 					myResolutionSelector = level3ResolutionDivider;
-					which_ones = 3;
+					usedLevel = 3;
 				}
 				if ((activateLevel4 == true && theTime > level4DeltaTime) || testSlowVersionLevel4 == true) {
 					myResolutionSelector = level4ResolutionDivider;
-					which_ones = 4;
+					usedLevel = 4;
 				}
 				
 				if (debugShowSpeed == true) {
-					Debug.Log ("----------> calculateOptimization: I'm using Level " + which_ones + " and the divider is " + myResolutionSelector + " <----------");
+					Debug.Log ("----------> calculateOptimization: I'm using Level " + usedLevel + " and the divider is " + myResolutionSelector + " <----------");
 				}
 				
 				// Integer truncation of the scaled size. Example: 1920x1080 with divider 1.5 gives
@@ -351,27 +351,27 @@ public class OptimizeScreen : MonoBehaviour {
 							GameObject.Find ("_KC Global Variable - do not destroy").GetComponent<GlobalVariables> ().optimizeAppSlow = true;
 						}
 						
-						int which_ones = 0;
+						int usedLevel = 0;
 						float myResolutionSelector = 1;
 						if ((activateLevel1 == true && Time.smoothDeltaTime > level1DeltaTime) || testSlowVersionLevel1 == true) {
 							myResolutionSelector = level1ResolutionDivider;
-							which_ones = 1;
+							usedLevel = 1;
 						}
 						if ((activateLevel2 == true && Time.smoothDeltaTime > level2DeltaTime) || testSlowVersionLevel2 == true) {
 							myResolutionSelector = level2ResolutionDivider;
-							which_ones = 2;
+							usedLevel = 2;
 						}
 						if ((activateLevel3 == true && Time.smoothDeltaTime > level3DeltaTime) || testSlowVersionLevel3 == true) {
 							myResolutionSelector = level3ResolutionDivider;
-							which_ones = 3;
+							usedLevel = 3;
 						}
 						if ((activateLevel4 == true && Time.smoothDeltaTime > level4DeltaTime) || testSlowVersionLevel4 == true) {
 							myResolutionSelector = level4ResolutionDivider;
-							which_ones = 4;
+							usedLevel = 4;
 						}
 						
 						if (debugShowSpeed == true) {
-							Debug.Log ("----------> calculateOptimization: I'm using Level " + which_ones + " and the divider is " + myResolutionSelector + " <----------");
+							Debug.Log ("----------> calculateOptimization: I'm using Level " + usedLevel + " and the divider is " + myResolutionSelector + " <----------");
 						}
 						
 						int preCalculatedWidth = (int)(Screen.width / myResolutionSelector);
