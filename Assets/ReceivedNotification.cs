@@ -41,11 +41,11 @@ public class ReceivedNotification : MonoBehaviour
 		while(!KN.contentHasBeenSet){yield return new WaitForSeconds(0.1f);}
 		if(DebugOn){Debug.Log("KCB--QualatraNotification ***** ReceivedNotification --- PrePostad?");}
 		while(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "PrePostAd"){ yield return new WaitForSeconds(0.1f);	}
-		int timout = 0;
+		int timeout = 0;
 		if(DebugOn){Debug.Log("KCB--QualatraNotification ***** ReceivedNotification --- qualatraNotification.notificationReceivedAndElaborated: "+KN.notificationReceivedAndElaborated);}
 		// Polls every 0.1 s at most 50000 times, so it waits about 5000 s for the click to be
 		// processed before checking clickedId.
-		while(!KN.notificationReceivedAndElaborated && timout < 50000){ yield return new WaitForSeconds(0.1f); timout++;	}
+		while(!KN.notificationReceivedAndElaborated && timeout < 50000){ yield return new WaitForSeconds(0.1f); timeout++;	}
 		if(DebugOn){Debug.Log("KCB--QualatraNotification ***** ReceivedNotification --- YES Clicked: "+KN.clickedId);}
 		if(KN.clickedId != 0){
 			if(DebugOn){Debug.Log("KCB--QualatraNotification ***** ReceivedNotification --- Notification Clicked");}
