@@ -200,12 +200,12 @@ public class qualatraNotification : MonoBehaviour {
 				}
 				
 				if(debugOn){Debug.Log("KCB--QualatraNotification--- notification"+id+": " + notification);}
-				string[] allnotifications = notification.Split(new string[]{"_"}, System.StringSplitOptions.None);
-				foreach(string myNot in allnotifications){
+				string[] notificationFields = notification.Split(new string[]{"_"}, System.StringSplitOptions.None);
+				foreach(string notificationField in notificationFields){
 					// Entry N writes into _NotificationServer[N-1]. Up to five passedValues slots are
 					// used. A field that can't be read, or an entry beyond the array, is skipped.
-					try{ elaborateContent(id,myNot); }
-					catch(System.Exception e){ if(debugOn){Debug.Log("KCB--QualatraNotification--- skipped "+myNot+": "+e.Message);} }
+					try{ elaborateContent(id,notificationField); }
+					catch(System.Exception e){ if(debugOn){Debug.Log("KCB--QualatraNotification--- skipped "+notificationField+": "+e.Message);} }
 				}
 				id++;
 			}
@@ -339,12 +339,12 @@ public class qualatraNotification : MonoBehaviour {
 		StartCoroutine(completeLog(0,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty ));
 	}
 	
-	void elaborateContent (int id, string myNot){
+	void elaborateContent (int id, string notificationField){
 	// Entry numbers in the list start at 1, while the array index starts at 0.
 	id--;
 		// Only the text between the first and second "=" is used. A known key with no "=" throws,
 		// and setUpNotifications skips that field.
-		string[] a = myNot.Split(new string[]{"="}, System.StringSplitOptions.None);
+		string[] a = notificationField.Split(new string[]{"="}, System.StringSplitOptions.None);
 		if(a[0] == "id")
 			{ _NotificationServer[id].id = int.Parse(a[1]);}
 		if(a[0] == "title")
